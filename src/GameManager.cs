@@ -216,6 +216,7 @@ public class Gamemanager : MonoBehaviour
         isQuitPopup = true;
         anim.Play("scale");
         leaderboard.SetActive(false);
+        hScoreValue = PlayerPrefs.GetInt("Highscore");
         highscore.text = hScoreValue + string.Empty;
 
         hTTP = GetComponent<HTTPCommunication>();
@@ -244,7 +245,7 @@ public class Gamemanager : MonoBehaviour
         var jsonNode = JSON.Parse(eventParam.data);
         if (eventParam.type == "SUCCESS")
         {
-            switch (jsonNode["request"])
+            switch ((string)jsonNode["request"])
             {
                 case "getLeaderBoard":
                     // The server sends "0" for an unranked player, which is shown as "-".

@@ -1,6 +1,5 @@
 // Stand-in for SimpleJSON (no package of that name is served): the members the game calls, over
 // System.Text.Json.
-using System.Linq;
 using System.Text.Json;
 
 namespace SimpleJSON
@@ -24,12 +23,7 @@ namespace SimpleJSON
         public JSONNode this[int aIndex] =>
             element.ValueKind == JsonValueKind.Array && aIndex < element.GetArrayLength() ? new JSONNode(element[aIndex]) : null;
 
-        public int Count => element.ValueKind switch
-        {
-            JsonValueKind.Array => element.GetArrayLength(),
-            JsonValueKind.Object => element.EnumerateObject().Count(),
-            _ => 0,
-        };
+        public int Count => element.ValueKind == JsonValueKind.Array ? element.GetArrayLength() : 0;
 
         /// <summary>A string's value; a number's text.</summary>
         public override string ToString() => element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText();

@@ -99,7 +99,7 @@ namespace UnityEngine
             foreach (var o in Objects.ToArray())
                 foreach (var c in o.components.ToArray())
                 {
-                    if (!c.awoken || !c || !o.activeInHierarchy || c is Behaviour { enabled: false }) continue;
+                    if (!c.awoken || !c || !o.activeInHierarchy) continue;
                     if (method != "Start") { if (c.started) Call(c, method); }
                     else if (!c.started)
                     {
@@ -255,11 +255,6 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-    }
-
     public class Coroutine
     {
         internal MonoBehaviour owner;
@@ -268,7 +263,7 @@ namespace UnityEngine
         internal bool stopped;
     }
 
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Start(routine, null);
 
@@ -318,7 +313,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1;
-        public static float deltaTime => timeScale / 60f;
         public static float time => (float)Engine.time;
     }
 
@@ -376,12 +370,12 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public void PlayOneShot(AudioClip clip) => Console.WriteLine("Plays sound " + clip.name);
     }
 
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         public void Play(string stateName) { }
     }

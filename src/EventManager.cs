@@ -63,9 +63,8 @@ public class EventManager : MonoBehaviour
 	public   void TriggerEvent (string eventName, EventParam eventParam){
 		System.Action<EventParam> thisEvent = null;
 		if (instance.eventDictionary.TryGetValue (eventName, out thisEvent)) {
-			// An entry whose listeners were all removed holds null, so triggering that name
-			// throws.
-			thisEvent.Invoke(eventParam);
+			// An entry whose listeners were all removed holds null, and triggering it does nothing.
+			thisEvent?.Invoke(eventParam);
 		}
 	}
 

@@ -261,6 +261,11 @@ public class Gamemanager : MonoBehaviour
                     {
                         loadAllFBImg(0, jsonNode);
                     }
+                    else
+                    {
+                        EvlarixCore.LeaderBoardManager.DisplayLeaderBoard(MyTempList, string.Empty, string.Empty + hScoreValue, myRank, "https://www.facebook.com/samplestudiopage/");
+                        loading_dis.SetActive(false);
+                    }
                     break;
                 case "getUserData":
                     if (jsonNode["result"] == "FAILED")
@@ -290,8 +295,8 @@ public class Gamemanager : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks the entries one at a time. Entry i is appended once its picture is cached or fetched,
-    /// then i+1 follows, so the list keeps server order. The last entry shows the board.
+    /// Walks the entries one at a time. Entry i is appended once its picture is cached or its fetch
+    /// ends, then i+1 follows, so the list keeps server order. The last entry shows the board.
     /// </summary>
     void loadAllFBImg(int i, JSONNode data)
     {
@@ -319,21 +324,21 @@ public class Gamemanager : MonoBehaviour
             FB.API(data["leaderData"][i]["fb_id"] + "/picture?type=square&width=128&height=128", HttpMethod.GET, result =>
             {
 
+                // An entry whose picture fails is listed without one, so the chain still ends.
                 if (result.Error == null && result.Texture != null)
                 {
                     fbImageTexture.Add(data["leaderData"][i]["fb_id"], result.Texture);
                     MYOBJ.ProfileSprite = result.Texture;
-                    MyTempList.Add(MYOBJ);
-                    if (i + 1 < totalLeaderCnt)
-                    {
-                        loadAllFBImg(i + 1, data);
-                    }
-                    else
-                    {
-                        loading_dis.SetActive(false);
-                        EvlarixCore.LeaderBoardManager.DisplayLeaderBoard(MyTempList, string.Empty, string.Empty + hScoreValue, myRank, "https://www.facebook.com/samplestudiopage/");
-                    }
-
+                }
+                MyTempList.Add(MYOBJ);
+                if (i + 1 < totalLeaderCnt)
+                {
+                    loadAllFBImg(i + 1, data);
+                }
+                else
+                {
+                    loading_dis.SetActive(false);
+                    EvlarixCore.LeaderBoardManager.DisplayLeaderBoard(MyTempList, string.Empty, string.Empty + hScoreValue, myRank, "https://www.facebook.com/samplestudiopage/");
                 }
             });
         }
@@ -666,6 +671,7 @@ public class Gamemanager : MonoBehaviour
         Destroy(dBall);
         dBall = null;
         StopCoroutine("LoseTime");
+        CancelInvoke("gameCompleted");
         if (admob)
         {
             admob.showInterstitialAd();

@@ -22,8 +22,8 @@ public class Admob : MonoBehaviour
     {
         User.SetGdprConsent(false);
 
-        // Subscribes before the SDK starts so no availability callback is missed, since Unity's
-        // own OnEnable ran before Start and this call adds each handler a second time.
+        // Subscribes before the SDK starts so no availability callback is missed; Unity's own
+        // OnEnable ran before Start, and OnEnable drops that subscription before adding its own.
         OnEnable();
         Fyber.With("YOUR_FYBER_APP_ID").WithSecurityToken("YOUR_FYBER_SECURITY_TOKEN").Start();
        interstitialRequester = InterstitialRequester.Create();
@@ -33,6 +33,7 @@ public class Admob : MonoBehaviour
     }
     void OnEnable()
     {
+        OnDisable();
         FyberCallback.AdAvailable += OnAdAvailable;
         FyberCallback.AdNotAvailable += OnAdNotAvailable;
         FyberCallback.RequestFail += OnRequestFail;

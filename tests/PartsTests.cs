@@ -19,6 +19,8 @@ public class PartsTests
         bus.StopListening("X", first);
         bus.TriggerEvent("X", default);
         bus.TriggerEvent("Y", default);
+        bus.StopListening("X", second);
+        bus.TriggerEvent("X", default);
         Assert.Equal("first 1;second;second;", heard);
     }
 
@@ -36,11 +38,11 @@ public class PartsTests
     }
 
     [Fact]
-    public void RewardedVideoRewardsOnceThoughFinishedTwice()
+    public void RewardedVideoRewardsOnceThoughFinishedTwiceAndNotOnAnEarlierScene()
     {
-        using var play = new Play(null);
-        var ads = new GameObject("ads", typeof(Admob)).GetComponent<Admob>();
-        Engine.Frame();
+        using var play = new Play();
+        play.Do("click Restart", "wait 0.1");
+        var ads = GameObject.Find("Script").GetComponent<Admob>();
         int rewards = 0;
         ads.OnRewardCompleted += (sender, e) => rewards++;
         ads.RequestRewardVideo();

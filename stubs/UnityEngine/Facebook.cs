@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), a sign-in service that is not rebuilt. FB.Init
 // answers on the next frame; login signs in the person in the settings FB_USER_ID, FB_USER_NAME and
-// FB_USER_EMAIL, and is cancelled without FB_USER_ID. A picture is a blank 128x128 texture.
+// FB_USER_EMAIL, and is cancelled without FB_USER_ID. A picture is a blank 128x128 texture; every
+// Graph call fails when no one is signed in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -65,8 +66,8 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             var result = new Result();
-            if (!query.StartsWith("/me")) result.Texture = new Texture2D(128, 128);
-            else if (!IsLoggedIn) result.Error = "Not signed in";
+            if (!IsLoggedIn) result.Error = "Not signed in";
+            else if (!query.StartsWith("/me")) result.Texture = new Texture2D(128, 128);
             else
             {
                 result.ResultDictionary["id"] = AccessToken.CurrentAccessToken.UserId;

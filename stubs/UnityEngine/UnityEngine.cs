@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static double time;
         internal static string pendingScene;
         internal static readonly List<Coroutine> routines = new();
-        static readonly List<(double due, Object owner, Action act)> timers = new();
+        static readonly List<(double due, Object owner, Action act, string name)> timers = new();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new();
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -113,7 +113,10 @@ namespace UnityEngine
         /// Runs act after that many scaled seconds, never in the frame that asked, unless its owner
         /// is destroyed first.
         /// </summary>
-        internal static void After(Object owner, double seconds, Action act) => timers.Add((time + Math.Max(seconds, 1e-5), owner, act));
+        internal static void After(Object owner, double seconds, Action act, string name = null) => timers.Add((time + Math.Max(seconds, 1e-5), owner, act, name));
+
+        /// <summary>Drops the owner's pending Invoke calls of that method.</summary>
+        internal static void Cancel(Object owner, string name) => timers.RemoveAll(t => t.owner == owner && t.name == name);
 
         /// <summary>Calls a method by name, private ones too, as the engine does; false when there is none.</summary>
         internal static bool Call(object target, string name, object arg = null)
@@ -283,7 +286,9 @@ namespace UnityEngine
                 if (co.owner == this && co.name == methodName) co.stopped = true;
         }
 
-        public void Invoke(string methodName, float time) => Engine.After(this, time, () => Engine.Call(this, methodName));
+        public void Invoke(string methodName, float time) => Engine.After(this, time, () => Engine.Call(this, methodName), methodName);
+
+        public void CancelInvoke(string methodName) => Engine.Cancel(this, methodName);
     }
 
     public class WaitForSeconds

@@ -50,7 +50,6 @@ IEnumerator GetText(string url) {
             	eventParam.type = "SUCCESS";
                 eventParam.data = www.downloadHandler.text;
                 Debug.Log(www.downloadHandler.text);
-                byte[] results = www.downloadHandler.data;
             	
 
             	}

@@ -141,9 +141,6 @@ public class Gamemanager : MonoBehaviour
     {
         if (FB.IsLoggedIn)
         {
-            var aToken = Facebook.Unity.AccessToken.CurrentAccessToken;
-
-           
             FB.API("/me?fields=id,name,email", HttpMethod.GET, LoginCallback2);
         }
         else
@@ -470,8 +467,6 @@ public class Gamemanager : MonoBehaviour
         currentUmpire = UnityEngine.Random.Range(0, 5);
         if (previousUmpire == -1)
         {
-            Vector3 currentPos = umpire.transform.position;
-            umpire.transform.position = currentPos;
             movetoUmpireUp();
         }
         else
@@ -499,7 +494,7 @@ public class Gamemanager : MonoBehaviour
         {
             return;
         }
-        dBall = (GameObject)Instantiate(ball, new Vector3(0, 0.68f, -14.69f), Quaternion.identity);
+        dBall = Instantiate(ball, new Vector3(0, 0.68f, -14.69f), Quaternion.identity);
         dBall.transform.parent = gameObject.transform;
     }
     /// <summary>
@@ -544,8 +539,6 @@ public class Gamemanager : MonoBehaviour
     /// </summary>
     void addtime()
     {
-        Vector3 temp = three.transform.position;
-        temp.y = temp.y + 90;
         if (count >= 3 && count <= 4)
         {
             four.SetActive(true);

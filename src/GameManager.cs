@@ -387,7 +387,7 @@ public class Gamemanager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape) && Input.GetKey(KeyCode.Escape))
+        if (Input.GetKey(KeyCode.Escape))
         {
             // True only outside a round (Start, gameCompleted, homebutton), so Escape is ignored
             // during play.
